@@ -1,0 +1,108 @@
+namespace SpaceAdventure
+{
+    using Microsoft.Xna.Framework;
+    using Microsoft.Xna.Framework.GamerServices;
+    using Microsoft.Xna.Framework.Graphics;
+    using Microsoft.Xna.Framework.Input;
+    using global::System;
+    using global::System.Collections.Generic;
+    using global::System.Globalization;
+    using global::System.IO;
+    using global::System.Runtime.CompilerServices;
+
+    public class Weapon
+    {
+        public float range;
+        public int ammo;
+        public int armorAttack;
+        public List<Bullet> bullets;
+        public string bulletTexPath;
+        public Texture2D bulletTex;
+        public int coolDown;
+        public List<Particle> explosions;
+        public int explosionTimer;
+        public string explosionTexPath;
+        public Texture2D explosionTex;
+        public int maxAmmo;
+        public string name;
+        public int numShots;
+        public string shootSound;
+        public int shieldAttack;
+        public float speed;
+        public int timer;
+
+        public Weapon()
+        {
+            this.bullets = new List<Bullet>();
+            this.explosions = new List<Particle>();
+            this.range = 300f;
+            this.maxAmmo = 1000;
+            this.ammo = this.maxAmmo;
+            this.coolDown = 80;
+            this.shieldAttack = 1;
+            this.armorAttack = 1;
+            this.explosionTimer = 200;
+        }
+
+        public Weapon(string filename)
+        {
+            this.bullets = new List<Bullet>();
+            this.explosions = new List<Particle>();
+            StreamReader reader = new StreamReader("Data/Database/Weapons.txt");
+            reader.ReadLine();
+            string[] strArray = reader.ReadLine().Split('#');
+            while (strArray[0] != filename)
+                strArray = reader.ReadLine().Split('#');
+            this.name = strArray[0];
+            this.bulletTexPath = strArray[1];
+            this.explosionTexPath = strArray[2];
+            this.numShots = int.Parse(strArray[3], global::System.Globalization.CultureInfo.InvariantCulture);
+            this.range = int.Parse(strArray[4], global::System.Globalization.CultureInfo.InvariantCulture);
+            this.speed = int.Parse(strArray[5], global::System.Globalization.CultureInfo.InvariantCulture);
+            this.maxAmmo = int.Parse(strArray[6], global::System.Globalization.CultureInfo.InvariantCulture);
+            this.ammo = this.maxAmmo;
+            this.coolDown = int.Parse(strArray[7], global::System.Globalization.CultureInfo.InvariantCulture);
+            this.shieldAttack = int.Parse(strArray[8], global::System.Globalization.CultureInfo.InvariantCulture);
+            this.armorAttack = int.Parse(strArray[9], global::System.Globalization.CultureInfo.InvariantCulture);
+            this.explosionTimer = int.Parse(strArray[10], global::System.Globalization.CultureInfo.InvariantCulture);
+            this.shootSound = strArray[11];
+            reader.Close();
+        }
+
+        public void Draw(SpriteBatch batch, Camera camera)
+        {
+            foreach (Bullet bullet in this.bullets)
+                bullet.Draw(batch, camera, this.bulletTex);
+        }
+
+        public void DrawParticles(SpriteBatch batch, Camera camera)
+        {
+            foreach (Particle particle in this.explosions)
+                particle.Draw(batch, camera, this.explosionTex, true);
+        }
+
+        public void Update(GameTime gametime, Ship player, Map map)
+        {
+            foreach (Bullet bullet in this.bullets)
+                bullet.Update(gametime, this.bulletTex);
+
+            foreach (Particle particle in this.explosions)
+                particle.Update(gametime);
+
+            this.bullets = this.bullets.FindAll(delegate(Bullet b1)
+            {
+                return b1.rangeTimer < this.range;
+            });
+
+            this.bullets = this.bullets.FindAll(delegate(Bullet b1)
+            {
+                return !b1.isCollided;
+            });
+
+            this.explosions = this.explosions.FindAll(delegate(Particle p1)
+            {
+                return p1.timer > 0.0;
+            });
+        }
+    }
+}
