@@ -106,7 +106,7 @@ namespace SpaceAdventure
             this.counters = new List<Counter>();
         }
        
-        public void Update(GameTime gametime, Ship player, SpaceAdventure.TEA.Sound sound)
+        public void Update(GameTime gametime, Ship player, TEA.Sound sound)
         {
             foreach (Debris d in debris)
             {
@@ -440,10 +440,10 @@ namespace SpaceAdventure
             // The fields are name, texture path, temporary flag, then health, shields, ammo and
             // speed percentages, parsed with the invariant culture.
             isTemp = bool.Parse(source[2]);
-            upHealth = Int32.Parse(source[3], System.Globalization.CultureInfo.InvariantCulture);
-            upShields = Int32.Parse(source[4], System.Globalization.CultureInfo.InvariantCulture);
-            upAmmo = Int32.Parse(source[5], System.Globalization.CultureInfo.InvariantCulture);
-            upSpeed = Int32.Parse(source[6], System.Globalization.CultureInfo.InvariantCulture);
+            upHealth = Int32.Parse(source[3], global::System.Globalization.CultureInfo.InvariantCulture);
+            upShields = Int32.Parse(source[4], global::System.Globalization.CultureInfo.InvariantCulture);
+            upAmmo = Int32.Parse(source[5], global::System.Globalization.CultureInfo.InvariantCulture);
+            upSpeed = Int32.Parse(source[6], global::System.Globalization.CultureInfo.InvariantCulture);
             inFile.Close();
         }
         
