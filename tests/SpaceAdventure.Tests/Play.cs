@@ -48,6 +48,22 @@ namespace SpaceAdventure.Tests
             return Run(script, out game, paid);
         }
 
+        // Hub -> MISSIONS -> the mission on the given row -> briefing -> launch.
+        public static string Launch(int row)
+        {
+            return "Down\nEnter\n" + Times("Down", row) + "Enter\nEnter\n";
+        }
+
+        // Training Zone in the Beam: shoot the debris ahead and the drone, turn right and shoot
+        // that debris, turn back, fire a missile and fly through the powerup to the waypoint.
+        public const string TrainingZone = "Space 120\nRight 31\nSpace 40\nLeft 31\nRightControl\nSpace\nUp 60\n120\n";
+        // Pirate Clean Up: the two drones stand in a line ahead.
+        public const string PirateCleanUp = "Space 150\n60\n";
+        // Last Paycheck: two debris ahead make the 10 points.
+        public const string LastPaycheck = "Space 100\n60\n";
+        // A five second survive mission.
+        public const string Survive = "300\n";
+
         // A key pressed several times, a step each.
         public static string Times(string step, int count)
         {

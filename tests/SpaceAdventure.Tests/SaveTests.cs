@@ -30,19 +30,23 @@ namespace SpaceAdventure.Tests
         }
 
         [Fact]
-        public void LoadRestoresDifficultyAndLists()
+        public void LoadRestoresCreditsListsAndDifficulty()
         {
             Main game;
             string root = NewRoot();
-            // Lancer, read the mail, save to slot 0.
-            Play.Run("Space\nEnter\nDown\nDown\nEnter\nEnter\nEnter\nEscape\nEscape\n"
-                     + "Down\nDown\nDown\nDown\nDown\nEnter\nEnter\n", out game, true, root);
+            // Rookie, Training Zone flown, the first mail read, saved to slot 0.
+            Play.Run("Space\nEnter\nEnter\n" + Play.Launch(0) + Play.TrainingZone + "Enter\n"
+                     + "Enter\nEnter\nEscape\nEscape\n" + Play.Times("Down", 5) + "Enter\nEnter\n", out game, true, root);
             string output = Play.Run("Space\nDown\nEnter\nEnter\n", out game, true, root);
             Assert.Contains("Time: 0:0:", output);
+            Assert.Contains("Credits: 560\n--EMPTY--", output);
             Assert.Equal(Main.CurrentState.Menu, game.currentState);
-            Assert.Equal(Main.Difficulty.Lancer, Main.currentDifficulty);
+            Assert.Equal(560, game.system.credits);
+            Assert.Equal(Main.Difficulty.Rookie, Main.currentDifficulty);
+            Assert.Equal(3, game.missions.Count);
+            Assert.True(game.missions[0].isVr);
             Assert.True(game.mails[0].isRead);
-            Assert.Contains("\nMAIL\nMISSIONS", Play.LastFrame(output));
+            Assert.False(game.mails[1].isRead);
         }
 
         [Fact]
