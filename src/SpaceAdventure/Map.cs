@@ -336,9 +336,7 @@ namespace SpaceAdventure
             batch.Draw(statBar, new Rectangle(160, 512, 128, 16), new Color(50, 50, 100));
             batch.Draw(statBar, new Rectangle(160, 512, barWidth, 16), new Color(100, 100, 200));
             font.Draw(batch, font.small, "Shields", new Vector2(128, 512));
-            // The ammo bar always shows weapon 0, while the label shows the selected weapon's
-            // name.
-            barWidth = (int)(128.0f / player.weapons[0].maxAmmo * player.weapons[0].ammo);
+            barWidth = (int)(128.0f / player.weapons[player.selectedWeapon].maxAmmo * player.weapons[player.selectedWeapon].ammo);
             batch.Draw(statBar, new Rectangle(160, 544, 128, 16), new Color(100, 100, 50));
             batch.Draw(statBar, new Rectangle(160, 544, barWidth, 16), new Color(200, 200, 100));
             font.Draw(batch, font.small, player.weapons[player.selectedWeapon].name ?? "", new Vector2(128, 544));
