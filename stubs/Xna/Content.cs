@@ -2,7 +2,6 @@
 // <RootDirectory>/<name>.png and fonts from their .spritefont description.
 using System;
 using System.Collections.Generic;
-using System.Globalization;
 using System.IO;
 using System.Xml.Linq;
 using Microsoft.Xna.Framework.Graphics;
@@ -66,13 +65,12 @@ namespace Microsoft.Xna.Framework.Content
             return new Texture2D(image.Width, image.Height, pixels);
         }
 
+        // Nothing is drawn here, so the description is only read to see that it is one.
         static SpriteFont LoadFont(string path)
         {
-            XElement asset = XDocument.Load(path).Root.Element("Asset");
-            SpriteFont font = new SpriteFont();
-            font.FontName = (string)asset.Element("FontName");
-            font.Size = float.Parse((string)asset.Element("Size"), CultureInfo.InvariantCulture);
-            return font;
+            if (XDocument.Load(path).Root.Element("Asset") == null)
+                throw new ContentLoadException("Not a font description: " + path);
+            return new SpriteFont();
         }
 
         public void Unload()

@@ -21,12 +21,10 @@ namespace Microsoft.Xna.Framework
     public class GameTime
     {
         public TimeSpan ElapsedGameTime;
-        public TimeSpan TotalGameTime;
 
-        public GameTime(TimeSpan elapsed, TimeSpan total)
+        public GameTime(TimeSpan elapsed)
         {
             ElapsedGameTime = elapsed;
-            TotalGameTime = total;
         }
     }
 
@@ -92,7 +90,7 @@ namespace Microsoft.Xna.Framework
             while (!exiting && script.NextFrame())
             {
                 total += step;
-                GameTime time = new GameTime(step, total);
+                GameTime time = new GameTime(step);
                 Update(time);
                 GraphicsDevice.drawnTexts.Clear();
                 GraphicsDevice.lastText = null;

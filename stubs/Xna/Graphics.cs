@@ -72,8 +72,6 @@ namespace Microsoft.Xna.Framework.Graphics
 
     public class SpriteFont
     {
-        public string FontName;
-        public float Size;
     }
 
     public class SpriteBatch
