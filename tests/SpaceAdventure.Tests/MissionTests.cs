@@ -157,29 +157,27 @@ namespace SpaceAdventure.Tests
             return steps;
         }
 
-        [Fact]
-        public void EachEndingDropsTheOtherUnlocksOmegaAndRollsCredits()
+        // Finishing the ending on endingRow leaves it at row 21, drops the other and rolls the credits.
+        static void AssertEnding(int endingRow, string ending, string dropped, string mail)
         {
             Main game;
-            string output = Play.Run(Campaign(21) + "30\nSpace\n", out game, true);
+            string output = Play.Run(Campaign(endingRow) + "30\nSpace\n", out game, true);
             Assert.Contains("Design and Programming", output);
             Assert.Equal(Main.CurrentState.Menu, game.currentState);
-            Assert.DoesNotContain("Exterminate", Names(game.missions));
-            Assert.Equal("Nullify", game.missions[21].name);
+            Assert.DoesNotContain(dropped, Names(game.missions));
+            Assert.Equal(ending, game.missions[21].name);
             Assert.True(game.missions[21].isVr);
-            Assert.Equal("Sanctuary", game.mails[game.mails.Count - 1].name);
+            Assert.Equal(mail, game.mails[game.mails.Count - 1].name);
             Assert.Equal("OmegaMk2", game.storeShips[game.storeShips.Count - 1].name);
             Assert.Equal("Omega", game.storeShips[game.storeShips.Count - 2].name);
             Assert.Equal(17, game.storeShips.Count);
+        }
 
-            output = Play.Run(Campaign(22) + "30\nSpace\n", out game, true);
-            Assert.Contains("Design and Programming", output);
-            Assert.Equal(Main.CurrentState.Menu, game.currentState);
-            Assert.DoesNotContain("Nullify", Names(game.missions));
-            Assert.Equal("Exterminate", game.missions[21].name);
-            Assert.True(game.missions[21].isVr);
-            Assert.Equal("The Hero", game.mails[game.mails.Count - 1].name);
-            Assert.Equal("OmegaMk2", game.storeShips[game.storeShips.Count - 1].name);
+        [Fact]
+        public void EachEndingDropsTheOtherUnlocksOmegaAndRollsCredits()
+        {
+            AssertEnding(21, "Nullify", "Exterminate", "Sanctuary");
+            AssertEnding(22, "Exterminate", "Nullify", "The Hero");
         }
     }
 }
