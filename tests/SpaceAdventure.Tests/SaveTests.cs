@@ -9,7 +9,7 @@ namespace SpaceAdventure.Tests
     {
         static string NewRoot()
         {
-            string root = Path.Combine(Path.GetTempPath(), "nova-" + Guid.NewGuid().ToString("N"));
+            string root = Path.Combine(Path.GetTempPath(), "save-test-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(root);
             return root;
         }
