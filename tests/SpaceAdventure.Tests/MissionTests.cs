@@ -8,10 +8,10 @@ namespace SpaceAdventure.Tests
     public class MissionTests
     {
         // Training Zone, Pirate Clean Up and Last Paycheck completed, each paid with Enter.
-        const string FirstThree = Play.ToHub
-            + "Down\nEnter\nDown\nEnter\nEnter\n" + Play.TrainingZone + "Enter\n"
-            + "Down\nEnter\nDown\nEnter\nEnter\n" + Play.PirateCleanUp + "Enter\n"
-            + "Down\nEnter\nDown\nDown\nEnter\nEnter\n" + Play.LastPaycheck + "Enter\n";
+        static readonly string FirstThree = Play.ToHub
+            + Play.Launch(0) + Play.TrainingZone + "Enter\n"
+            + Play.Launch(1) + Play.PirateCleanUp + "Enter\n"
+            + Play.Launch(2) + Play.LastPaycheck + "Enter\n";
 
         static List<string> Names(List<Mission> missions)
         {

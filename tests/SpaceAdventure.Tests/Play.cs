@@ -42,10 +42,10 @@ namespace SpaceAdventure.Tests
             return output.ToString();
         }
 
-        public static string Run(string script, bool paid = false)
+        public static string Run(string script)
         {
             Main game;
-            return Run(script, out game, paid);
+            return Run(script, out game);
         }
 
         // Hub -> MISSIONS -> the mission on the given row -> briefing -> launch.

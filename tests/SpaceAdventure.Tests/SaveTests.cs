@@ -15,7 +15,7 @@ namespace SpaceAdventure.Tests
         }
 
         // Hub, then SYSTEM.
-        const string ToSystem = Play.ToHub + "Down\nDown\nDown\nDown\nDown\nEnter\n";
+        static readonly string ToSystem = Play.ToHub + Play.Times("Down", 5) + "Enter\n";
 
         [Fact]
         public void SystemSavesToTheChosenSlotAndListsIt()
