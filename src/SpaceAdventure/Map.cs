@@ -115,7 +115,7 @@ namespace SpaceAdventure
                 {
                     foreach (Bullet b in w.bullets)
                     {
-                        if (b.collision.Intersects(d.collision))
+                        if (d.armor > 0 && b.collision.Intersects(d.collision))
                         {
                             d.armor -= w.armorAttack;
                             b.isCollided = true;
@@ -155,9 +155,9 @@ namespace SpaceAdventure
                                 player.barrier.timer = 500;
                                 sound.PlaySfx("ShieldHit");
                             }
-                            // This checks for exactly zero after the hit. Shields pushed below
-                            // zero by a larger shieldAttack skip the regen and shield-down timers.
-                            if (player.shields == 0)
+                            // Shields at or below zero after the hit start the regen and
+                            // shield-down timers.
+                            if (player.shields <= 0)
                             {
                                 player.shieldRegenTimer = player.shieldRegenRate;
                                 player.shieldDownTimer = player.shieldDownTime;
@@ -171,11 +171,10 @@ namespace SpaceAdventure
                 {
                     foreach (Bullet bullet in weapon.bullets)
                     {
-                        if (bullet.collision.Intersects(enemy.collision))
+                        if (enemy.armor > 0 && bullet.collision.Intersects(enemy.collision))
                         {
-                            // The target is stored as an index into enemyShips as it stands during
-                            // this pass. The FindAll calls below rebuild the list afterwards, so
-                            // the index refers to positions before dead ships are removed.
+                            // The target is stored as an index that counts only the ships left
+                            // alive, so it matches the list the FindAll calls below rebuild.
                             player.hasTarget = true;
                             player.target = index;
                             if (enemy.shields <= 0)
@@ -189,7 +188,7 @@ namespace SpaceAdventure
                                 enemy.barrier.timer = 500;
                                 sound.PlaySfx("ShieldHit");
                             }
-                            if (enemy.shields == 0)
+                            if (enemy.shields <= 0)
                             {
                                 enemy.shieldRegenTimer = enemy.shieldRegenRate;
                                 enemy.shieldDownTimer = enemy.shieldDownTime;
@@ -208,7 +207,10 @@ namespace SpaceAdventure
                         }
                     }
                 }
-                index++;
+                if (enemy.armor > 0)
+                {
+                    index++;
+                }
             }
             foreach (WayPoint wp in objectives)
             {
@@ -507,17 +509,17 @@ namespace SpaceAdventure
         public void SetTime()
         {
             // gametime is added to all three fields, so each holds an elapsed total in the same
-            // unit as gametime. Seconds wrap to 0 past 60 * 1000 and minutes past 60 * 60 * 1000,
-            // while hours never wrap.
+            // unit as gametime. Seconds wrap past 60 * 1000 and minutes past 60 * 60 * 1000, as in
+            // Menu.UpdateTimer, while hours never wrap.
             seconds_played += gametime;
             if (seconds_played > 60 * 1000)
             {
-                seconds_played = 0;
+                seconds_played -= 60 * 1000;
             }
             minutes_played += gametime;
             if (minutes_played > 60 * 60 * 1000)
             {
-                minutes_played = 0;
+                minutes_played -= 60 * 60 * 1000;
             }
             hours_played += gametime;
         }

@@ -52,6 +52,10 @@ namespace SpaceAdventure
         public int minutes_played;
         public int seconds_played;
         public CurrentState currentState;
+        /// <summary>
+        /// Set when the last save to a slot failed, so the System screen tells the player.
+        /// </summary>
+        public bool saveFailed;
 
         /// <summary>
         /// The timer starts at 300, the same as clickDelay. A button still held from the previous
@@ -351,6 +355,7 @@ namespace SpaceAdventure
                             try
                             {
                                 currentState = CurrentState.System;
+                                saveFailed = false;
                                 system.LoadSaveFiles(ref container, deviceManager);
                             }
                             catch
@@ -456,13 +461,15 @@ namespace SpaceAdventure
                         {
                             // Saves to the slot under the cursor, then reloads the slot list so
                             // the shown times and credits reflect the new save. On any failure the
-                            // cursor returns to slot 0.
+                            // cursor returns to slot 0 and the screen says the save failed.
                             system.Save((int)pos[layer].Y, ref container, deviceManager, menu, missions, ships, mails, storeShips);
                             system.LoadSaveFiles(ref container, deviceManager);
+                            saveFailed = false;
                             timer = clickDelay;
                         }
                         catch
                         {
+                            saveFailed = true;
                             pos[layer].Y = 0;
                             timer = clickDelay;
                         }
@@ -907,6 +914,10 @@ namespace SpaceAdventure
                     }
                 }
                 system.DrawCursor(batch, new Rectangle(64, 64 + 64 * ((int)pos[layer].Y - 8 * currentPage), 192, 64));
+                if (saveFailed)
+                {
+                    font.Draw(batch, font.large, "Save Failed", new Vector2(512, 64));
+                }
              }
         }
     }

@@ -36,7 +36,7 @@ namespace SpaceAdventure
             {
                 string path = Path.Combine(container.Path, "SavedGames/");
                 Directory.CreateDirectory(path);
-                StreamWriter writer = new StreamWriter(path + "system_" + pos + ".tea");
+                using StreamWriter writer = new StreamWriter(path + "system_" + pos + ".tea");
                 writer.WriteLine(menu.seconds_played);
                 writer.WriteLine(menu.minutes_played);
                 writer.WriteLine(menu.hours_played);
@@ -85,7 +85,7 @@ namespace SpaceAdventure
                 text = text.Remove(text.Length - 1, 1);
                 writer.WriteLine(text);
                 writer.WriteLine(Main.currentDifficulty);
-                writer.WriteLine(Main.difficulty);
+                writer.WriteLine(Main.difficulty.ToString(global::System.Globalization.CultureInfo.InvariantCulture));
                 writer.WriteLine(Main.screenSize.X);
                 writer.WriteLine(Main.screenSize.Y);
                 writer.WriteLine(Main.screenSize.Width);
@@ -101,7 +101,7 @@ namespace SpaceAdventure
             {
                 string path = Path.Combine(container.Path, "SavedGames/");
                 Directory.CreateDirectory(path);
-                StreamReader reader = new StreamReader(path + "system_" + pos + ".tea");
+                using StreamReader reader = new StreamReader(path + "system_" + pos + ".tea");
                 menu.seconds_played = int.Parse(reader.ReadLine(), global::System.Globalization.CultureInfo.InvariantCulture);
                 menu.minutes_played = int.Parse(reader.ReadLine(), global::System.Globalization.CultureInfo.InvariantCulture);
                 menu.hours_played = int.Parse(reader.ReadLine(), global::System.Globalization.CultureInfo.InvariantCulture);
@@ -175,7 +175,7 @@ namespace SpaceAdventure
                     {
                         string path = Path.Combine(container.Path, "SavedGames/");
                         Directory.CreateDirectory(path);
-                        StreamReader reader = new StreamReader(path + "system_" + pos + ".tea");
+                        using StreamReader reader = new StreamReader(path + "system_" + pos + ".tea");
                         this.saveFiles[pos].seconds_played = int.Parse(reader.ReadLine(), global::System.Globalization.CultureInfo.InvariantCulture);
                         this.saveFiles[pos].minutes_played = int.Parse(reader.ReadLine(), global::System.Globalization.CultureInfo.InvariantCulture);
                         this.saveFiles[pos].hours_played = int.Parse(reader.ReadLine(), global::System.Globalization.CultureInfo.InvariantCulture);

@@ -61,7 +61,11 @@ namespace TEA
 
         public void PauseMusic()
         {
-            bgm.Pause();
+            // bgm is null before the first song and after a stop.
+            if (bgm != null)
+            {
+                bgm.Pause();
+            }
         }
 
         public void PlaySfx(string song_name)

@@ -1,5 +1,8 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Graphics;
 using SpaceAdventure;
 using Xunit;
 
@@ -50,6 +53,41 @@ namespace SpaceAdventure.Tests
             Assert.Equal(game.player.weapons[1].maxAmmo, game.player.weapons[1].ammo);
             Assert.Empty(game.map.objectives);
             Assert.Empty(game.map.enemyShips);
+        }
+
+        [Fact]
+        public void BulletsOnWhatTheFirstDestroyedScoreNothingAndTheTargetFollowsItsShip()
+        {
+            Directory.SetCurrentDirectory(AppContext.BaseDirectory);
+            Texture2D tex = new Texture2D(16, 16, new Color[256]);
+            Map map = new Map("TrainingZone");
+            map.size = new Vector2(3200, 3200);
+            Ship player = new Ship("Beam");
+            Debris debris = new Debris(map, new Vector2(500, 500));
+            debris.tex = tex;
+            debris.armor = 1;
+            map.debris.Add(debris);
+            EnemyShip first = new EnemyShip("Drone", new Vector2(2000, 2000));
+            EnemyShip second = new EnemyShip("Drone", new Vector2(2500, 2500));
+            foreach (EnemyShip e in new EnemyShip[] { first, second })
+            {
+                e.tex = tex;
+                e.shields = 0;
+                e.shieldRegenTimer = 10000;
+                map.enemyShips.Add(e);
+            }
+            first.armor = 1;
+            // Two bullets land on the debris and two on the first drone in the same update.
+            foreach (Vector2 at in new Vector2[] { debris.pos, debris.pos, first.pos, first.pos, second.pos })
+            {
+                Bullet bullet = new Bullet();
+                bullet.collision = new Rectangle((int)at.X - 4, (int)at.Y - 4, 8, 8);
+                player.weapons[0].bullets.Add(bullet);
+            }
+            map.Update(new GameTime(TimeSpan.FromMilliseconds(16)), player, new TEA.Sound());
+            Assert.Equal(debris.pointReward + first.pointReward, map.score);
+            Assert.True(player.hasTarget);
+            Assert.Same(second, map.enemyShips[player.target]);
         }
 
         [Fact]

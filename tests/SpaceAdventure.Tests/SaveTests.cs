@@ -30,6 +30,16 @@ namespace SpaceAdventure.Tests
         }
 
         [Fact]
+        public void AFailedSaveIsShown()
+        {
+            Main game;
+            // A storage root that is a file, so the save folder can't be made.
+            string root = Path.GetTempFileName();
+            string output = Play.Run(ToSystem + "Enter\n", out game, true, root);
+            Assert.Contains("--EMPTY--\nSave Failed", Play.LastFrame(output));
+        }
+
+        [Fact]
         public void LoadRestoresCreditsListsAndDifficulty()
         {
             Main game;
