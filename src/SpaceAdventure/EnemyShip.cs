@@ -78,39 +78,39 @@ namespace SpaceAdventure
         {
             StreamReader reader = new StreamReader("Data/Database/Ships.txt");
             reader.ReadLine();
-            string[] st = reader.ReadLine().Split('#');
+            string[] line = reader.ReadLine().Split('#');
             //searches for the correct name match
-            while (st[0] != filename)
+            while (line[0] != filename)
             {
-                st = reader.ReadLine().Split('#');
+                line = reader.ReadLine().Split('#');
             }
-            name = st[0];
-            texPath = st[1];
-            thrusterTexPath = st[2];
+            name = line[0];
+            texPath = line[1];
+            thrusterTexPath = line[2];
             // Fields 3 onward are parsed with the invariant culture so decimal points read the
             // same on every system locale.
-            thrustSize = new Vector2(int.Parse(st[3]), int.Parse(st[4]));
-            maxSpeed = float.Parse(st[5].ToString(), CultureInfo.InvariantCulture);
-            accel = float.Parse(st[6].ToString(), CultureInfo.InvariantCulture);
-            turnSpeed = float.Parse(st[7].ToString(), CultureInfo.InvariantCulture);
+            thrustSize = new Vector2(int.Parse(line[3]), int.Parse(line[4]));
+            maxSpeed = float.Parse(line[5].ToString(), CultureInfo.InvariantCulture);
+            accel = float.Parse(line[6].ToString(), CultureInfo.InvariantCulture);
+            turnSpeed = float.Parse(line[7].ToString(), CultureInfo.InvariantCulture);
             weapons = new List<Weapon>();
             //weapon slot parsing
-            string[] slotLine = st[8].Split('&');
-            foreach (string item in slotLine)
+            string[] weaponNames = line[8].Split('&');
+            foreach (string item in weaponNames)
             {
                 weapons.Add(new Weapon(item));
             }
-            maxArmor = int.Parse(st[9].ToString(), CultureInfo.InvariantCulture);
+            maxArmor = int.Parse(line[9].ToString(), CultureInfo.InvariantCulture);
             armor = maxArmor;
-            maxShields = int.Parse(st[10].ToString(), CultureInfo.InvariantCulture);
+            maxShields = int.Parse(line[10].ToString(), CultureInfo.InvariantCulture);
             shields = maxShields;
-            shieldRegen = int.Parse(st[11], CultureInfo.InvariantCulture);
-            shieldRegenRate = int.Parse(st[12], CultureInfo.InvariantCulture);
-            shieldDownTime = int.Parse(st[13], CultureInfo.InvariantCulture);
-            radarRange = int.Parse(st[14], CultureInfo.InvariantCulture);
-            price = int.Parse(st[15], CultureInfo.InvariantCulture);
-            pointReward = int.Parse(st[16], CultureInfo.InvariantCulture);
-            descriptions = st[17].Split('&');
+            shieldRegen = int.Parse(line[11], CultureInfo.InvariantCulture);
+            shieldRegenRate = int.Parse(line[12], CultureInfo.InvariantCulture);
+            shieldDownTime = int.Parse(line[13], CultureInfo.InvariantCulture);
+            radarRange = int.Parse(line[14], CultureInfo.InvariantCulture);
+            price = int.Parse(line[15], CultureInfo.InvariantCulture);
+            pointReward = int.Parse(line[16], CultureInfo.InvariantCulture);
+            descriptions = line[17].Split('&');
             reader.Close();
             thrusterAnimation = new Animation(4, 65, thrustSize);
             // The barrier is built while pos is still unset, so it starts at the origin; Draw

@@ -235,8 +235,8 @@ namespace SpaceAdventure
             // This is the squared speed. The square root is compared with 1, so background
             // particles spawn only while the player moves faster than 1 unit per update, up to 200
             // particles in total.
-            float speedTharr = player.speed.Y * player.speed.Y + player.speed.X * player.speed.X;
-            if (Math.Sqrt(speedTharr) > 1 && particles.Count < 200)
+            float speedSquared = player.speed.Y * player.speed.Y + player.speed.X * player.speed.X;
+            if (Math.Sqrt(speedSquared) > 1 && particles.Count < 200)
             {
                 particles.Add(new Particle(rand));
             }

@@ -59,30 +59,30 @@ namespace SpaceAdventure
         {
             StreamReader reader = new StreamReader("Data/Database/Missions.txt");
             reader.ReadLine();
-            string[] strArray = reader.ReadLine().Split('#');
-            while (strArray[0] != filename)
-                strArray = reader.ReadLine().Split('#');
-            this.name = strArray[0];
-            this.levelMap = strArray[1];
+            string[] line = reader.ReadLine().Split('#');
+            while (line[0] != filename)
+                line = reader.ReadLine().Split('#');
+            this.name = line[0];
+            this.levelMap = line[1];
 
-            if (Convert.ToInt32(strArray[2]) == 0)
+            if (Convert.ToInt32(line[2]) == 0)
                 this.objectiveType = ObjectiveType.Survive;
            
-            if (Convert.ToInt32(strArray[2]) == 1)
+            if (Convert.ToInt32(line[2]) == 1)
                 this.objectiveType = ObjectiveType.WayPoint;
             
-            if (Convert.ToInt32(strArray[2]) == 2)
+            if (Convert.ToInt32(line[2]) == 2)
                 this.objectiveType = ObjectiveType.KillEnemies;
             
-            if (Convert.ToInt32(strArray[2]) == 3)
+            if (Convert.ToInt32(line[2]) == 3)
                 this.objectiveType = ObjectiveType.EarnPoints;
                         
-            this.difficulty = Convert.ToInt32(strArray[3]);
-            this.objectiveNeeded = Convert.ToInt32(strArray[4]);
-            this.rewardCredits = Convert.ToInt32(strArray[5]);
-            this.isVr = Convert.ToBoolean(strArray[6]);
-            this.objective = strArray[7];
-            this.briefing = strArray[8].Split('&');
+            this.difficulty = Convert.ToInt32(line[3]);
+            this.objectiveNeeded = Convert.ToInt32(line[4]);
+            this.rewardCredits = Convert.ToInt32(line[5]);
+            this.isVr = Convert.ToBoolean(line[6]);
+            this.objective = line[7];
+            this.briefing = line[8].Split('&');
             reader.Close();
         }
 

@@ -70,11 +70,11 @@ namespace SpaceAdventure
         {
             // The first line is skipped. Fields are split on '#', with weapon lists and
             // descriptions split on '&'. filename must match the first field of some line.
-            StreamReader bin = new StreamReader("Data/Database/Ships.txt");
-            bin.ReadLine();
-            string[] line = bin.ReadLine().Split('#');
+            StreamReader reader = new StreamReader("Data/Database/Ships.txt");
+            reader.ReadLine();
+            string[] line = reader.ReadLine().Split('#');
             while (line[0] != filename)            
-                line = bin.ReadLine().Split('#');
+                line = reader.ReadLine().Split('#');
             name = line[0];
             texPath = line[1];
             thrusterTexPath = line[2];
@@ -84,8 +84,8 @@ namespace SpaceAdventure
             accel = float.Parse(line[6].ToString(), CultureInfo.InvariantCulture.NumberFormat);
             turnSpeed = float.Parse(line[7].ToString(), CultureInfo.InvariantCulture.NumberFormat);
             weapons = new List<Weapon>();
-            string[] tempweapons = line[8].Split('&');
-            foreach (string s in tempweapons)
+            string[] weaponNames = line[8].Split('&');
+            foreach (string s in weaponNames)
             {
                 weapons.Add(new Weapon(s));
             }
@@ -101,7 +101,7 @@ namespace SpaceAdventure
             price = int.Parse(line[15], CultureInfo.InvariantCulture.NumberFormat);
             pointReward = int.Parse(line[16], CultureInfo.InvariantCulture.NumberFormat);
             descriptions = line[17].Split('&');
-            bin.Close();
+            reader.Close();
 
             // Four thruster frames, each shown for 65 ms.
             thrusterAnimation = new Animation(4, 65, thrustSize);
@@ -165,8 +165,8 @@ namespace SpaceAdventure
 
                 // Thrust is added only while the speed is under maxSpeed, so a single frame can
                 // overshoot by up to accel.
-                float tempspeed = (float)(Math.Abs(speed.Y) * Math.Abs(speed.Y) + Math.Abs(speed.X) * Math.Abs(speed.X));
-                if (Math.Sqrt(tempspeed) < maxSpeed)
+                float speedSquared = (float)(Math.Abs(speed.Y) * Math.Abs(speed.Y) + Math.Abs(speed.X) * Math.Abs(speed.X));
+                if (Math.Sqrt(speedSquared) < maxSpeed)
                 {
                     // With rot 0 this adds (0, -accel), and since screen Y grows downward the ship
                     // moves toward the top of the screen.

@@ -50,22 +50,22 @@ namespace SpaceAdventure
             this.explosions = new List<Particle>();
             StreamReader reader = new StreamReader("Data/Database/Weapons.txt");
             reader.ReadLine();
-            string[] strArray = reader.ReadLine().Split('#');
-            while (strArray[0] != filename)
-                strArray = reader.ReadLine().Split('#');
-            this.name = strArray[0];
-            this.bulletTexPath = strArray[1];
-            this.explosionTexPath = strArray[2];
-            this.numShots = int.Parse(strArray[3], global::System.Globalization.CultureInfo.InvariantCulture);
-            this.range = int.Parse(strArray[4], global::System.Globalization.CultureInfo.InvariantCulture);
-            this.speed = int.Parse(strArray[5], global::System.Globalization.CultureInfo.InvariantCulture);
-            this.maxAmmo = int.Parse(strArray[6], global::System.Globalization.CultureInfo.InvariantCulture);
+            string[] line = reader.ReadLine().Split('#');
+            while (line[0] != filename)
+                line = reader.ReadLine().Split('#');
+            this.name = line[0];
+            this.bulletTexPath = line[1];
+            this.explosionTexPath = line[2];
+            this.numShots = int.Parse(line[3], global::System.Globalization.CultureInfo.InvariantCulture);
+            this.range = int.Parse(line[4], global::System.Globalization.CultureInfo.InvariantCulture);
+            this.speed = int.Parse(line[5], global::System.Globalization.CultureInfo.InvariantCulture);
+            this.maxAmmo = int.Parse(line[6], global::System.Globalization.CultureInfo.InvariantCulture);
             this.ammo = this.maxAmmo;
-            this.coolDown = int.Parse(strArray[7], global::System.Globalization.CultureInfo.InvariantCulture);
-            this.shieldAttack = int.Parse(strArray[8], global::System.Globalization.CultureInfo.InvariantCulture);
-            this.armorAttack = int.Parse(strArray[9], global::System.Globalization.CultureInfo.InvariantCulture);
-            this.explosionTimer = int.Parse(strArray[10], global::System.Globalization.CultureInfo.InvariantCulture);
-            this.shootSound = strArray[11];
+            this.coolDown = int.Parse(line[7], global::System.Globalization.CultureInfo.InvariantCulture);
+            this.shieldAttack = int.Parse(line[8], global::System.Globalization.CultureInfo.InvariantCulture);
+            this.armorAttack = int.Parse(line[9], global::System.Globalization.CultureInfo.InvariantCulture);
+            this.explosionTimer = int.Parse(line[10], global::System.Globalization.CultureInfo.InvariantCulture);
+            this.shootSound = line[11];
             reader.Close();
         }
 
