@@ -90,9 +90,9 @@ namespace SpaceAdventure
             // Fields 3 onward are parsed with the invariant culture so decimal points read the
             // same on every system locale.
             thrustSize = new Vector2(int.Parse(line[3]), int.Parse(line[4]));
-            maxSpeed = float.Parse(line[5].ToString(), CultureInfo.InvariantCulture);
-            accel = float.Parse(line[6].ToString(), CultureInfo.InvariantCulture);
-            turnSpeed = float.Parse(line[7].ToString(), CultureInfo.InvariantCulture);
+            maxSpeed = float.Parse(line[5], CultureInfo.InvariantCulture);
+            accel = float.Parse(line[6], CultureInfo.InvariantCulture);
+            turnSpeed = float.Parse(line[7], CultureInfo.InvariantCulture);
             weapons = new List<Weapon>();
             //weapon slot parsing
             string[] weaponNames = line[8].Split('&');
@@ -100,9 +100,9 @@ namespace SpaceAdventure
             {
                 weapons.Add(new Weapon(item));
             }
-            maxArmor = int.Parse(line[9].ToString(), CultureInfo.InvariantCulture);
+            maxArmor = int.Parse(line[9], CultureInfo.InvariantCulture);
             armor = maxArmor;
-            maxShields = int.Parse(line[10].ToString(), CultureInfo.InvariantCulture);
+            maxShields = int.Parse(line[10], CultureInfo.InvariantCulture);
             shields = maxShields;
             shieldRegen = int.Parse(line[11], CultureInfo.InvariantCulture);
             shieldRegenRate = int.Parse(line[12], CultureInfo.InvariantCulture);
@@ -205,31 +205,31 @@ namespace SpaceAdventure
                         // Atan2 gives the angle from the player to this ship; subtracting about 90
                         // degrees turns that into a facing for this sprite, whose forward is up
                         // (sin for X, minus cos for Y).
-                        rot = (float)Math.Atan2((double)(difference.Y), (double)(difference.X)) - 1.57f;
+                        rot = (float)Math.Atan2(difference.Y, difference.X) - 1.57f;
                     }
                     if (currentState == CurrentState.Defensive)
                     {
                         if (evadeType == 0)
                         {
-                            rot = (float)Math.Atan2((double)(difference.Y), (double)(difference.X));
+                            rot = (float)Math.Atan2(difference.Y, difference.X);
                         }
                         if(evadeType == 1)
                         {
-                            rot = (float)Math.Atan2((double)(difference.Y), (double)(difference.X))+3.14f;
+                            rot = (float)Math.Atan2(difference.Y, difference.X)+3.14f;
                         }
                     }
                     float distanceSquared = ((Math.Abs(difference.Y) * Math.Abs(difference.Y)) + (Math.Abs(difference.X) * Math.Abs(difference.X)));
                     // Aggressive ships stop thrusting once within (range / speed) / 0.75 of the
                     // player, e.g. range 600 and speed 10 give 80 units; defensive ships always
                     // thrust.
-                    if (currentState == CurrentState.Defensive || (currentState == CurrentState.Agressive && Math.Sqrt((double)(distanceSquared)) > ((weapons[0].range / weapons[0].speed) / 0.75f)))
+                    if (currentState == CurrentState.Defensive || (currentState == CurrentState.Agressive && Math.Sqrt(distanceSquared) > ((weapons[0].range / weapons[0].speed) / 0.75f)))
                     {
                         isThrusting = true;
                         thrusterAnimation.Animate(gametime);
                         float speedSquared = ((Math.Abs(speed.Y)) * (Math.Abs(speed.Y))) + ((Math.Abs(speed.X)) * (Math.Abs(speed.X)));
                         // Thrust only adds speed while below maxSpeed, so speed can overshoot by
                         // at most one accel step.
-                        if (Math.Sqrt((double)(speedSquared)) < maxSpeed)
+                        if (Math.Sqrt(speedSquared) < maxSpeed)
                         {
                             speed.X += accel * (float)Math.Sin(rot);
                             speed.Y -= accel * (float)Math.Cos(rot);
@@ -256,10 +256,10 @@ namespace SpaceAdventure
                         weapons[0].timer = weapons[0].coolDown;
                         // The two shots are pushed a quarter of the texture size to either side,
                         // perpendicular to the facing.
-                        weapons[0].bullets[weapons[0].bullets.Count - 1].pos += new Vector2((tex.Width / 4) * (float)Math.Sin((double)(rot + 1.57f)), -(tex.Height / 4) * (float)Math.Cos((double)(rot + 1.57f)));
+                        weapons[0].bullets[weapons[0].bullets.Count - 1].pos += new Vector2((tex.Width / 4) * (float)Math.Sin(rot + 1.57f), -(tex.Height / 4) * (float)Math.Cos(rot + 1.57f));
                         weapons[0].bullets.Add(new Bullet(this));
                         weapons[0].timer = (weapons[selectedWeapon]).coolDown;
-                        weapons[0].bullets[weapons[selectedWeapon].bullets.Count - 1].pos -= new Vector2((tex.Width / 4) * (float)Math.Sin((double)(rot + 1.57f)), -(tex.Height / 4) * (float)Math.Cos((double)(rot + 1.57f)));
+                        weapons[0].bullets[weapons[selectedWeapon].bullets.Count - 1].pos -= new Vector2((tex.Width / 4) * (float)Math.Sin(rot + 1.57f), -(tex.Height / 4) * (float)Math.Cos(rot + 1.57f));
                     } 
                     if (weapons[0].numShots == 3)
                     {
@@ -267,12 +267,12 @@ namespace SpaceAdventure
                         weapons[0].timer = (weapons[selectedWeapon]).coolDown;
                         // Three shots: one offset by a third of the texture size to each side, the
                         // middle one left at the ship centre.
-                        weapons[0].bullets[weapons[0].bullets.Count - 1].pos += new Vector2((tex.Width / 3) * (float)Math.Sin((double)(rot + 1.57f)), -(tex.Height / 3) * (float)Math.Cos((double)(rot + 1.57f)));
+                        weapons[0].bullets[weapons[0].bullets.Count - 1].pos += new Vector2((tex.Width / 3) * (float)Math.Sin(rot + 1.57f), -(tex.Height / 3) * (float)Math.Cos(rot + 1.57f));
                         weapons[0].bullets.Add(new Bullet(this));
                         weapons[0].timer = weapons[selectedWeapon].coolDown;
                         weapons[0].bullets.Add(new Bullet(this));
                         weapons[0].timer = weapons[0].coolDown;
-                        weapons[0].bullets[weapons[0].bullets.Count - 1].pos -= new Vector2((tex.Width / 3) * (float)Math.Sin((double)(rot + 1.57f)), -(tex.Height / 3) * (float)Math.Cos((double)(rot + 1.57f)));
+                        weapons[0].bullets[weapons[0].bullets.Count - 1].pos -= new Vector2((tex.Width / 3) * (float)Math.Sin(rot + 1.57f), -(tex.Height / 3) * (float)Math.Cos(rot + 1.57f));
                     }
                     fireTimer = weapons[0].coolDown;
                     sound.PlaySfx(weapons[0].shootSound);
@@ -285,12 +285,12 @@ namespace SpaceAdventure
             {
                 // Adding about 90 degrees instead of subtracting points the nose away from the
                 // player.
-                rot = (float)Math.Atan2((double)(difference.Y), (double)(difference.X)) + 1.57f;
+                rot = (float)Math.Atan2(difference.Y, difference.X) + 1.57f;
                 float speedSquared = ((Math.Abs(speed.Y)) * (Math.Abs(speed.Y))) + ((Math.Abs(speed.X)) * (Math.Abs(speed.X)));
 
                 isThrusting = true;
                 thrusterAnimation.Animate(gametime);
-                if (Math.Sqrt((double)(speedSquared)) < maxSpeed)
+                if (Math.Sqrt(speedSquared) < maxSpeed)
                 {
                     speed.X += accel * (float)Math.Sin(rot);
                     speed.Y -= accel * (float)Math.Cos(rot);

@@ -7,7 +7,6 @@ namespace SpaceAdventure
     using global::System;
     using global::System.Collections.Generic;
     using global::System.IO;
-    using global::System.Runtime.CompilerServices;
 
     public class Mail
     {
@@ -35,7 +34,7 @@ namespace SpaceAdventure
             int pos = 0;
             foreach (string line in this.lines)
             {
-                font.Draw(batch, font.medium, line ?? "", new Vector2(64f, (float)(0x60 + (0x20 * pos))));
+                font.Draw(batch, font.medium, line ?? "", new Vector2(64f, 96 + 32 * pos));
                 pos++;
             }
         }

@@ -166,7 +166,7 @@ namespace SpaceAdventure
             title = new Title();
             camera = new Camera();
             batch = new SpriteBatch(GraphicsDevice);
-            font = new Font(new Color((byte)200, (byte)200, (byte)255));
+            font = new Font(new Color(200, 200, 255));
 
             font.small = Content.Load<SpriteFont>("Fonts/small");
             font.medium = Content.Load<SpriteFont>("Fonts/medium");

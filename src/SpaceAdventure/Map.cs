@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Audio;
@@ -296,7 +297,7 @@ namespace SpaceAdventure
                 // are drawn, and enemies outside it get no indicator.
                 if (e.pos.X > player.pos.X - player.radarRange && e.pos.X < player.pos.X + player.radarRange && e.pos.Y > player.pos.Y - player.radarRange && e.pos.Y < player.pos.Y + player.radarRange)
                 {
-                    batch.Draw(blip, new Vector2((float)(32 + ((e.pos.X - (player.pos.X - player.radarRange)) / blipScale)), (float)(480 + ((e.pos.Y - (player.pos.Y - player.radarRange)) / blipScale))), new Color(255, 0, 0));
+                    batch.Draw(blip, new Vector2(32 + (e.pos.X - (player.pos.X - player.radarRange)) / blipScale, 480 + (e.pos.Y - (player.pos.Y - player.radarRange)) / blipScale), new Color(255, 0, 0));
                 }
             }
             foreach (WayPoint w in objectives)
@@ -307,7 +308,7 @@ namespace SpaceAdventure
                     // target ship. Targeted ones appear through their enemy's red blip instead.
                     if (w.target == null)
                     {
-                        batch.Draw(blip, new Vector2((float)(32 + ((w.pos.X - (player.pos.X - player.radarRange)) / blipScale)), (float)(480 + ((w.pos.Y - (player.pos.Y - player.radarRange)) / blipScale))), new Color(0, 255, 0));
+                        batch.Draw(blip, new Vector2(32 + (w.pos.X - (player.pos.X - player.radarRange)) / blipScale, 480 + (w.pos.Y - (player.pos.Y - player.radarRange)) / blipScale), new Color(0, 255, 0));
                     }
                 }
                 else
@@ -440,10 +441,10 @@ namespace SpaceAdventure
             // The fields are name, texture path, temporary flag, then health, shields, ammo and
             // speed percentages, parsed with the invariant culture.
             isTemp = bool.Parse(source[2]);
-            upHealth = Int32.Parse(source[3], global::System.Globalization.CultureInfo.InvariantCulture);
-            upShields = Int32.Parse(source[4], global::System.Globalization.CultureInfo.InvariantCulture);
-            upAmmo = Int32.Parse(source[5], global::System.Globalization.CultureInfo.InvariantCulture);
-            upSpeed = Int32.Parse(source[6], global::System.Globalization.CultureInfo.InvariantCulture);
+            upHealth = Int32.Parse(source[3], CultureInfo.InvariantCulture);
+            upShields = Int32.Parse(source[4], CultureInfo.InvariantCulture);
+            upAmmo = Int32.Parse(source[5], CultureInfo.InvariantCulture);
+            upSpeed = Int32.Parse(source[6], CultureInfo.InvariantCulture);
             inFile.Close();
         }
         
@@ -545,7 +546,7 @@ namespace SpaceAdventure
                 turnSpeed = 0.025f * (float)(map.rand.NextDouble() * 0.5);
             }
             speed = new Vector2(0, 0);
-            pos = new Vector2((float)map.rand.Next((int)map.size.X), (float)map.rand.Next((int)map.size.Y));
+            pos = new Vector2(map.rand.Next((int)map.size.X), map.rand.Next((int)map.size.Y));
             armor = 5;
         }
         

@@ -7,7 +7,6 @@ namespace SpaceAdventure
     using global::System;
     using global::System.Globalization;
     using global::System.IO;
-    using global::System.Runtime.CompilerServices;
 
     public class Mission
     {

@@ -20,7 +20,7 @@ namespace SpaceAdventure
         /// </summary>
         public Particle(Random rand)
         {
-            pos = new Vector2((float)rand.Next(800), (float)rand.Next(600));
+            pos = new Vector2(rand.Next(800), rand.Next(600));
         }
 
         public Particle(int lifeTime, Vector2 position)
@@ -80,7 +80,7 @@ namespace SpaceAdventure
         /// </summary>
         public void Draw(SpriteBatch batch, Camera camera, Texture2D bulletTex, Vector2 position, byte strength)
         {
-            batch.Draw(bulletTex, new Rectangle(400 + (int)position.X - (int)camera.pos.X, 300 + (int)position.Y - (int)camera.pos.Y, size, size), new Rectangle(0, 0, bulletTex.Width, bulletTex.Height), new Color((byte)255, (byte)255, (byte)255, strength), rot, new Vector2(bulletTex.Width / 2, bulletTex.Height / 2), SpriteEffects.None, 0);
+            batch.Draw(bulletTex, new Rectangle(400 + (int)position.X - (int)camera.pos.X, 300 + (int)position.Y - (int)camera.pos.Y, size, size), new Rectangle(0, 0, bulletTex.Width, bulletTex.Height), new Color(255, 255, 255, strength), rot, new Vector2(bulletTex.Width / 2, bulletTex.Height / 2), SpriteEffects.None, 0);
         }
 
         /// <summary>

@@ -80,9 +80,9 @@ namespace SpaceAdventure
             thrusterTexPath = line[2];
             thrustSize = new Vector2(int.Parse(line[3], CultureInfo.InvariantCulture.NumberFormat),
                 int.Parse(line[4], CultureInfo.InvariantCulture.NumberFormat));
-            maxSpeed = float.Parse(line[5].ToString(), CultureInfo.InvariantCulture.NumberFormat);
-            accel = float.Parse(line[6].ToString(), CultureInfo.InvariantCulture.NumberFormat);
-            turnSpeed = float.Parse(line[7].ToString(), CultureInfo.InvariantCulture.NumberFormat);
+            maxSpeed = float.Parse(line[5], CultureInfo.InvariantCulture.NumberFormat);
+            accel = float.Parse(line[6], CultureInfo.InvariantCulture.NumberFormat);
+            turnSpeed = float.Parse(line[7], CultureInfo.InvariantCulture.NumberFormat);
             weapons = new List<Weapon>();
             string[] weaponNames = line[8].Split('&');
             foreach (string s in weaponNames)
@@ -90,9 +90,9 @@ namespace SpaceAdventure
                 weapons.Add(new Weapon(s));
             }
             // Armour and shields scale by difficulty and truncate: 15 at 0.7 gives 10.
-            maxArmor = (int)(int.Parse(line[9].ToString(), CultureInfo.InvariantCulture.NumberFormat) * Main.difficulty);
+            maxArmor = (int)(int.Parse(line[9], CultureInfo.InvariantCulture.NumberFormat) * Main.difficulty);
             armor = maxArmor;
-            maxShields = (int)(int.Parse(line[10].ToString(), CultureInfo.InvariantCulture.NumberFormat) * Main.difficulty);
+            maxShields = (int)(int.Parse(line[10], CultureInfo.InvariantCulture.NumberFormat) * Main.difficulty);
             shields = maxShields;
             shieldRegen = int.Parse(line[11], CultureInfo.InvariantCulture.NumberFormat);
             shieldRegenRate = int.Parse(line[12], CultureInfo.InvariantCulture.NumberFormat);
@@ -165,7 +165,7 @@ namespace SpaceAdventure
 
                 // Thrust is added only while the speed is under maxSpeed, so a single frame can
                 // overshoot by up to accel.
-                float speedSquared = (float)(Math.Abs(speed.Y) * Math.Abs(speed.Y) + Math.Abs(speed.X) * Math.Abs(speed.X));
+                float speedSquared = Math.Abs(speed.Y) * Math.Abs(speed.Y) + Math.Abs(speed.X) * Math.Abs(speed.X);
                 if (Math.Sqrt(speedSquared) < maxSpeed)
                 {
                     // With rot 0 this adds (0, -accel), and since screen Y grows downward the ship

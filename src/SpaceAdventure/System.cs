@@ -8,8 +8,8 @@ namespace SpaceAdventure
     using StarCross;
     using global::System;
     using global::System.Collections.Generic;
+    using global::System.Globalization;
     using global::System.IO;
-    using global::System.Runtime.CompilerServices;
 
     public class System
     {
@@ -27,7 +27,7 @@ namespace SpaceAdventure
 
         public void DrawCursor(SpriteBatch batch, Rectangle size)
         {
-            batch.Draw(this.cursorTex, size, new Color((byte) 0xff, (byte) 0xff, (byte) 0xff, (byte) 150));
+            batch.Draw(this.cursorTex, size, new Color(255, 255, 255, 150));
         }
 
         public void Save(int pos, ref StorageContainer container, StorageDeviceManager deviceManager, Menu menu, List<Mission> missions, List<Ship> ships, List<Mail> mails, List<Ship> storeShips)
@@ -85,7 +85,7 @@ namespace SpaceAdventure
                 text = text.Remove(text.Length - 1, 1);
                 writer.WriteLine(text);
                 writer.WriteLine(Main.currentDifficulty);
-                writer.WriteLine(Main.difficulty.ToString(global::System.Globalization.CultureInfo.InvariantCulture));
+                writer.WriteLine(Main.difficulty.ToString(CultureInfo.InvariantCulture));
                 writer.WriteLine(Main.screenSize.X);
                 writer.WriteLine(Main.screenSize.Y);
                 writer.WriteLine(Main.screenSize.Width);
@@ -102,11 +102,11 @@ namespace SpaceAdventure
                 string path = Path.Combine(container.Path, "SavedGames/");
                 Directory.CreateDirectory(path);
                 using StreamReader reader = new StreamReader(path + "system_" + pos + ".tea");
-                menu.seconds_played = int.Parse(reader.ReadLine(), global::System.Globalization.CultureInfo.InvariantCulture);
-                menu.minutes_played = int.Parse(reader.ReadLine(), global::System.Globalization.CultureInfo.InvariantCulture);
-                menu.hours_played = int.Parse(reader.ReadLine(), global::System.Globalization.CultureInfo.InvariantCulture);
+                menu.seconds_played = int.Parse(reader.ReadLine(), CultureInfo.InvariantCulture);
+                menu.minutes_played = int.Parse(reader.ReadLine(), CultureInfo.InvariantCulture);
+                menu.hours_played = int.Parse(reader.ReadLine(), CultureInfo.InvariantCulture);
 
-                this.credits = int.Parse(reader.ReadLine(), global::System.Globalization.CultureInfo.InvariantCulture);
+                this.credits = int.Parse(reader.ReadLine(), CultureInfo.InvariantCulture);
                 this.selectedShip = reader.ReadLine();
                 missions = new List<Mission>();
                 string[] missionNames = reader.ReadLine().Split('#');
@@ -151,11 +151,11 @@ namespace SpaceAdventure
                 if (difficulty == "Lancer")
                     Main.currentDifficulty = Main.Difficulty.Lancer;
 
-                Main.difficulty = float.Parse(reader.ReadLine(), global::System.Globalization.CultureInfo.InvariantCulture);
-                Main.screenSize.X = int.Parse(reader.ReadLine(), global::System.Globalization.CultureInfo.InvariantCulture);
-                Main.screenSize.Y = int.Parse(reader.ReadLine(), global::System.Globalization.CultureInfo.InvariantCulture);
-                Main.screenSize.Width = int.Parse(reader.ReadLine(), global::System.Globalization.CultureInfo.InvariantCulture);
-                Main.screenSize.Height = int.Parse(reader.ReadLine(), global::System.Globalization.CultureInfo.InvariantCulture);
+                Main.difficulty = float.Parse(reader.ReadLine(), CultureInfo.InvariantCulture);
+                Main.screenSize.X = int.Parse(reader.ReadLine(), CultureInfo.InvariantCulture);
+                Main.screenSize.Y = int.Parse(reader.ReadLine(), CultureInfo.InvariantCulture);
+                Main.screenSize.Width = int.Parse(reader.ReadLine(), CultureInfo.InvariantCulture);
+                Main.screenSize.Height = int.Parse(reader.ReadLine(), CultureInfo.InvariantCulture);
 
                 reader.Close();
                 container.Dispose();
@@ -176,11 +176,11 @@ namespace SpaceAdventure
                         string path = Path.Combine(container.Path, "SavedGames/");
                         Directory.CreateDirectory(path);
                         using StreamReader reader = new StreamReader(path + "system_" + pos + ".tea");
-                        this.saveFiles[pos].seconds_played = int.Parse(reader.ReadLine(), global::System.Globalization.CultureInfo.InvariantCulture);
-                        this.saveFiles[pos].minutes_played = int.Parse(reader.ReadLine(), global::System.Globalization.CultureInfo.InvariantCulture);
-                        this.saveFiles[pos].hours_played = int.Parse(reader.ReadLine(), global::System.Globalization.CultureInfo.InvariantCulture);
+                        this.saveFiles[pos].seconds_played = int.Parse(reader.ReadLine(), CultureInfo.InvariantCulture);
+                        this.saveFiles[pos].minutes_played = int.Parse(reader.ReadLine(), CultureInfo.InvariantCulture);
+                        this.saveFiles[pos].hours_played = int.Parse(reader.ReadLine(), CultureInfo.InvariantCulture);
                         this.saveFiles[pos].gametime = this.saveFiles[pos].hours_played;
-                        this.saveFiles[pos].credits = int.Parse(reader.ReadLine(), global::System.Globalization.CultureInfo.InvariantCulture);
+                        this.saveFiles[pos].credits = int.Parse(reader.ReadLine(), CultureInfo.InvariantCulture);
                         reader.ReadLine();
                         reader.ReadLine();
                         reader.ReadLine();

@@ -8,7 +8,6 @@ namespace SpaceAdventure
     using global::System.Collections.Generic;
     using global::System.Globalization;
     using global::System.IO;
-    using global::System.Runtime.CompilerServices;
 
     public class Weapon
     {
@@ -56,15 +55,15 @@ namespace SpaceAdventure
             this.name = line[0];
             this.bulletTexPath = line[1];
             this.explosionTexPath = line[2];
-            this.numShots = int.Parse(line[3], global::System.Globalization.CultureInfo.InvariantCulture);
-            this.range = int.Parse(line[4], global::System.Globalization.CultureInfo.InvariantCulture);
-            this.speed = int.Parse(line[5], global::System.Globalization.CultureInfo.InvariantCulture);
-            this.maxAmmo = int.Parse(line[6], global::System.Globalization.CultureInfo.InvariantCulture);
+            this.numShots = int.Parse(line[3], CultureInfo.InvariantCulture);
+            this.range = int.Parse(line[4], CultureInfo.InvariantCulture);
+            this.speed = int.Parse(line[5], CultureInfo.InvariantCulture);
+            this.maxAmmo = int.Parse(line[6], CultureInfo.InvariantCulture);
             this.ammo = this.maxAmmo;
-            this.coolDown = int.Parse(line[7], global::System.Globalization.CultureInfo.InvariantCulture);
-            this.shieldAttack = int.Parse(line[8], global::System.Globalization.CultureInfo.InvariantCulture);
-            this.armorAttack = int.Parse(line[9], global::System.Globalization.CultureInfo.InvariantCulture);
-            this.explosionTimer = int.Parse(line[10], global::System.Globalization.CultureInfo.InvariantCulture);
+            this.coolDown = int.Parse(line[7], CultureInfo.InvariantCulture);
+            this.shieldAttack = int.Parse(line[8], CultureInfo.InvariantCulture);
+            this.armorAttack = int.Parse(line[9], CultureInfo.InvariantCulture);
+            this.explosionTimer = int.Parse(line[10], CultureInfo.InvariantCulture);
             this.shootSound = line[11];
             reader.Close();
         }
@@ -101,7 +100,7 @@ namespace SpaceAdventure
 
             this.explosions = this.explosions.FindAll(delegate(Particle p1)
             {
-                return p1.timer > 0.0;
+                return p1.timer > 0;
             });
         }
     }
