@@ -552,7 +552,6 @@ namespace SpaceAdventure
                 if (layer == 0)
                 {
                     int z = 0;
-                    Color unFocused = new Color(100, 100, 100);
                     int currentPage = 0;
                     // List screens show 11 rows per page, and the page follows the cursor: indices
                     // 0 to 10 are page 0, 11 to 21 page 1, and so on. The thresholds stop at page
@@ -604,7 +603,6 @@ namespace SpaceAdventure
                 if (layer == 0)
                 {
                     int z = 0;
-                    Color unFocused = new Color(100, 100, 100);
                     int currentPage = 0;
                     if (pos[0].Y > 10)
                     {
@@ -671,7 +669,6 @@ namespace SpaceAdventure
                     font.Draw(batch, font.large, "Current Ship: " + system.selectedShip, new Vector2(288, 32));
                     
                     int z = 0;
-                    Color unFocused = new Color(100, 100, 100);
                     int currentPage = 0;
                     if (pos[0].Y > 10)
                     {
@@ -737,7 +734,6 @@ namespace SpaceAdventure
                 {
                     font.Draw(batch, font.large, "Credits: " + system.credits, new Vector2(288, 32));
                     int z = 0;
-                    Color unFocused = new Color(100, 100, 100);
                     int currentPage = 0;
                     if (pos[0].Y > 10)
                     {
@@ -881,7 +877,6 @@ namespace SpaceAdventure
             if (currentState == CurrentState.System)
             {
                 int z = 0;
-                Color unFocused = new Color(100, 100, 100);
                 int currentPage=0;
                 if(pos[layer].Y>7)
                 {

@@ -68,9 +68,9 @@ namespace TEA
             }
         }
 
-        public void PlaySfx(string song_name)
+        public void PlaySfx(string sfx_name)
         {
-            sfx.Add(sound_bank.GetCue(song_name));
+            sfx.Add(sound_bank.GetCue(sfx_name));
             // Each effect gets a new cue, so overlapping plays of the same sound are allowed.
             sfx[sfx.Count - 1].Play();
         }
